@@ -1,4 +1,3 @@
-using Zensator.DinoCoding.UI;
 using SimpleJSON;
 using System.Collections;
 using System.Collections.Generic;

@@ -48,9 +48,13 @@ namespace Zensator.DinoCoding
             NetUser = new DcNetData_User();
         }
 
+        /// <summary>
+        /// Sample data in place of a sign-in screen: the user that Login signs in as.
+        /// </summary>
         public static void InitVirtualDatas()
         {
-
+            NetUser.UserID = "dino_tester";
+            NetUser.Password = "dino1234";
         }
 
         public static void InitGameLevel(float gameTime)
