@@ -15,7 +15,10 @@ public static class TestGame
     // No server listens here: the default for tests that don't sign in.
     public const string NoServer = "http://127.0.0.1:9/";
 
-    public static GameHost Start(string serverUrl = NoServer)
+    /// <summary>
+    /// A fresh game process: no scene, signed out, stage and level 1.
+    /// </summary>
+    public static void Reset(string serverUrl = NoServer)
     {
         Engine.Reset();
         NetworkManager.ServerUrl = serverUrl;
@@ -23,6 +26,11 @@ public static class TestGame
         NetworkManager.uuid = "";
         DcNetDataCenter.NetGameState = new DcNetData_GameState();
         DcNetDataCenter.GameState = eGameState.Prepare;
+    }
+
+    public static GameHost Start(string serverUrl = NoServer)
+    {
+        Reset(serverUrl);
         GameHost host = new GameHost(GameScene.Build());
         host.Frame();
         return host;

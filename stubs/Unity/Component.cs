@@ -45,11 +45,28 @@ namespace UnityEngine
                 Engine.Send(this, "Awake");
             }
             bool live = !_destroyed && !go._destroying && go.activeInHierarchy && IsEnabled;
-            if (live != _live)
+            if (live && !_live)
             {
-                _live = live;
-                Engine.Send(this, live ? "OnEnable" : "OnDisable");
+                _live = true;
+                Engine.Send(this, "OnEnable");
             }
+            else if (!live)
+                SendDisable();
+        }
+
+        internal void SendDisable()
+        {
+            if (_live)
+            {
+                _live = false;
+                Engine.Send(this, "OnDisable");
+            }
+        }
+
+        internal void SendDestroy()
+        {
+            if (_awoken)
+                Engine.Send(this, "OnDestroy");
         }
     }
 
@@ -59,14 +76,11 @@ namespace UnityEngine
 
         public bool enabled
         {
-            get { return _enabled; }
+            get => _enabled;
             set
             {
-                if (_enabled != value)
-                {
-                    _enabled = value;
-                    UpdateState();
-                }
+                _enabled = value;
+                UpdateState();
             }
         }
 
@@ -148,25 +162,13 @@ namespace UnityEngine
         }
 
         // Never in the frame it yielded; then as its yield instruction says.
-        internal bool Ready
+        internal bool Ready => !Done && Time.frameCount >= _frame && _wait switch
         {
-            get
-            {
-                if (Done || Time.frameCount < _frame)
-                    return false;
-                switch (_wait)
-                {
-                    case WaitForSeconds _:
-                        return Time.time >= _until;
-                    case Coroutine other:
-                        return other.Done;
-                    case AsyncOperation operation:
-                        return operation.isDone;
-                    default:
-                        return true;
-                }
-            }
-        }
+            WaitForSeconds _ => Time.time >= _until,
+            Coroutine other => other.Done,
+            AsyncOperation operation => operation.isDone,
+            _ => true,
+        };
 
         internal void Advance()
         {

@@ -11,10 +11,10 @@ namespace UnityEngine
     public static class Engine
     {
         // Index = layer: the engine's built-in layers plus the project's "Actor".
-        internal static readonly string[] LayerNames = MakeLayerNames();
+        internal static readonly string[] LayerNames = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Actor" };
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        private static readonly List<Timer> _timers = new List<Timer>();
+        private static readonly List<(float Due, Component Owner, Action Action)> _timers = new List<(float, Component, Action)>();
         private static readonly Dictionary<(Type, string), MethodInfo> _messages = new Dictionary<(Type, string), MethodInfo>();
 
         // Set by Application.Quit.
@@ -45,20 +45,14 @@ namespace UnityEngine
                 }
             }
             foreach (Component c in Components())
-            {
                 if (c._live && c._started)
                     Send(c, "Update");
-            }
-            foreach (Timer timer in _timers.ToArray())
-            {
+            foreach ((float Due, Component Owner, Action Action) timer in _timers.ToArray())
                 if (timer.Due <= Time.time && _timers.Remove(timer))
                     Run(timer.Action);
-            }
             foreach (Coroutine co in _coroutines.ToArray())
-            {
                 if (co.Ready)
                     co.Advance();
-            }
             _coroutines.RemoveAll(co => co.Done);
             Animator.ProcessAll();
             Input.EndFrame();
@@ -68,10 +62,8 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in Objects.ToArray())
-            {
                 if (go.transform.parent is null)
                     Object.Destroy(go);
-            }
             Objects.Clear();
             _coroutines.Clear();
             _timers.Clear();
@@ -80,18 +72,6 @@ namespace UnityEngine
             Time.frameCount = 0;
             Input.Clear();
             QuitRequested = false;
-        }
-
-        private static string[] MakeLayerNames()
-        {
-            var names = new string[32];
-            names[0] = "Default";
-            names[1] = "TransparentFX";
-            names[2] = "Ignore Raycast";
-            names[4] = "Water";
-            names[5] = "UI";
-            names[8] = "Actor";
-            return names;
         }
 
         private static List<Component> Components()
@@ -109,10 +89,8 @@ namespace UnityEngine
             for (Type t = type; t != null; t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(flags))
-                {
                     if (m.Name == name && m.GetParameters().Length <= maxParameters)
                         return m;
-                }
             }
             return null;
         }
@@ -143,7 +121,7 @@ namespace UnityEngine
 
         internal static void AddTimer(float delay, Component owner, Action action)
         {
-            _timers.Add(new Timer { Due = Time.time + delay, Owner = owner, Action = action });
+            _timers.Add((Time.time + delay, owner, action));
         }
 
         // Refused (logged, null) on an object that is not active in the scene.
@@ -164,23 +142,14 @@ namespace UnityEngine
         internal static void StopCoroutines(GameObject go, Component only)
         {
             foreach (Coroutine co in _coroutines)
-            {
                 if (ReferenceEquals(co.Owner._gameObject, go) && (only is null || ReferenceEquals(co.Owner, only)))
                     co.Done = true;
-            }
         }
 
         internal static void StopAll(Component c)
         {
             StopCoroutines(c._gameObject, c);
             _timers.RemoveAll(t => ReferenceEquals(t.Owner, c));
-        }
-
-        private sealed class Timer
-        {
-            public float Due;
-            public Component Owner;
-            public Action Action;
         }
     }
 
@@ -239,15 +208,13 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Tab = 9,
         Return = 13,
         Escape = 27,
         Space = 32,
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        Mouse0 = 323, Mouse1, Mouse2,
+        F1 = 282,
+        Mouse0 = 323,
     }
 
     public static class Screen

@@ -40,10 +40,8 @@ namespace UnityEngine
             get
             {
                 for (Transform t = transform; !(t is null); t = t._parent)
-                {
                     if (!t._gameObject._activeSelf)
                         return false;
-                }
                 return true;
             }
         }
@@ -58,10 +56,7 @@ namespace UnityEngine
             }
         }
 
-        public T AddComponent<T>() where T : Component
-        {
-            return (T)AddComponent(typeof(T));
-        }
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         // On an active scene object the new component gets Awake and OnEnable at once.
         public Component AddComponent(Type componentType)
@@ -80,20 +75,16 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             foreach (Component c in _components)
-            {
                 if (c is T match)
                     return match;
-            }
             return default(T);
         }
 
         public Component GetComponent(Type type)
         {
             foreach (Component c in _components)
-            {
                 if (type.IsInstanceOfType(c))
                     return c;
-            }
             return null;
         }
 
@@ -117,12 +108,9 @@ namespace UnityEngine
         {
             for (Transform t = transform; !(t is null); t = t._parent)
             {
-                if (t._gameObject.activeInHierarchy)
-                {
-                    T match = t._gameObject.GetComponent<T>();
-                    if (match != null)
-                        return match;
-                }
+                T match = t._gameObject.activeInHierarchy ? t._gameObject.GetComponent<T>() : default(T);
+                if (match != null)
+                    return match;
             }
             return default(T);
         }
@@ -131,10 +119,8 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             foreach (GameObject go in Engine.Objects)
-            {
                 if (go.name == name && go.activeInHierarchy)
                     return go;
-            }
             return null;
         }
 
@@ -143,10 +129,8 @@ namespace UnityEngine
             if (!includeInactive && !activeInHierarchy)
                 return;
             foreach (Component c in _components)
-            {
                 if (c is T match)
                     found.Add(match);
-            }
             foreach (Transform child in transform._children)
                 child._gameObject.CollectComponents(found, includeInactive);
         }
@@ -161,11 +145,8 @@ namespace UnityEngine
                 c.UpdateState();
             if (!activeInHierarchy)
                 Engine.StopCoroutines(this, null);
-            if (recurse)
-            {
-                foreach (Transform child in transform._children.ToArray())
-                    child._gameObject.UpdateActivation(true);
-            }
+            foreach (Transform child in recurse ? transform._children.ToArray() : new Transform[0])
+                child._gameObject.UpdateActivation(true);
         }
 
         // OnDisable for the live components of the hierarchy, then OnDestroy for the awoken ones;
@@ -177,24 +158,11 @@ namespace UnityEngine
             var all = new List<GameObject>();
             CollectForDestroy(all);
             foreach (GameObject go in all)
-            {
                 foreach (Component c in go._components.ToArray())
-                {
-                    if (c._live)
-                    {
-                        c._live = false;
-                        Engine.Send(c, "OnDisable");
-                    }
-                }
-            }
+                    c.SendDisable();
             foreach (GameObject go in all)
-            {
                 foreach (Component c in go._components.ToArray())
-                {
-                    if (c._awoken)
-                        Engine.Send(c, "OnDestroy");
-                }
-            }
+                    c.SendDestroy();
             transform.Attach(null);
             foreach (GameObject go in all)
             {
@@ -223,13 +191,8 @@ namespace UnityEngine
                 Debug.LogError("Can't destroy Transform component of '" + name + "'.");
                 return;
             }
-            if (c._live)
-            {
-                c._live = false;
-                Engine.Send(c, "OnDisable");
-            }
-            if (c._awoken)
-                Engine.Send(c, "OnDestroy");
+            c.SendDisable();
+            c.SendDestroy();
             _components.Remove(c);
             c._destroyed = true;
             Engine.StopAll(c);

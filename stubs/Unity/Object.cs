@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -64,42 +65,21 @@ namespace UnityEngine
         }
 
         // Keeps the original's local pose under the new parent.
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return Clone(original, parent, Vector3.zero, Quaternion.identity, false);
-        }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, Vector3.zero, Quaternion.identity, false);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return Clone(original, null, position, rotation, true);
-        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Clone(original, null, position, rotation, true);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return Clone(original, parent, position, rotation, true);
-        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Clone(original, parent, position, rotation, true);
 
         // Components on active scene objects (enabled or not), in scene order.
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] found = FindObjectsOfType<T>();
-            return found.Length > 0 ? found[0] : null;
-        }
+        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var found = new List<T>();
             foreach (GameObject go in Engine.Objects)
-            {
                 if (go.activeInHierarchy)
-                {
-                    foreach (Component c in go._components)
-                    {
-                        if (c is T match)
-                            found.Add(match);
-                    }
-                }
-            }
+                    found.AddRange(go._components.OfType<T>());
             return found.ToArray();
         }
 
@@ -114,10 +94,8 @@ namespace UnityEngine
             var created = new List<GameObject>();
             GameObject root = CloneTree(source, map, created);
             foreach (KeyValuePair<Object, Object> pair in map)
-            {
                 if (pair.Key is Component)
                     Serializer.CopyFields(pair.Key, pair.Value, map, 0);
-            }
             root.name = source.name + "(Clone)";
             if (parent)
                 root.transform.Attach(parent);
@@ -163,16 +141,8 @@ namespace UnityEngine
             {
                 var list = new List<FieldInfo>();
                 for (Type t = type; t != null; t = t.BaseType)
-                {
-                    foreach (FieldInfo f in t.GetFields(Declared))
-                    {
-                        if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
-                            && IsSerializable(f.FieldType, true))
-                        {
-                            list.Add(f);
-                        }
-                    }
-                }
+                    list.AddRange(t.GetFields(Declared).Where(f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
+                        && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializable(f.FieldType, true)));
                 _fields[type] = result = list.ToArray();
             }
             return result;
@@ -192,11 +162,8 @@ namespace UnityEngine
         }
 
         // A [Serializable] class of the project (not a library type such as a collection or a delegate).
-        private static bool IsSerializableClass(Type t)
-        {
-            return t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false)
-                && !(t.Namespace ?? "").StartsWith("System", StringComparison.Ordinal);
-        }
+        private static bool IsSerializableClass(Type t) => t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false)
+            && !(t.Namespace ?? "").StartsWith("System", StringComparison.Ordinal);
 
         // As the engine's serializer: a null string, array, list or [Serializable] class field gets a value.
         internal static void FillDefaults(object target, int depth)

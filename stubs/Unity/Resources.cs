@@ -86,7 +86,7 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                throw new InvalidDataException(file + ":" + line + ": " + (e.InnerException ?? e).Message, e);
+                throw new InvalidDataException(file + ":" + line + ": " + (e is TargetInvocationException ? e.InnerException : e).Message, e);
             }
             return ancestors.Count > 0 ? ancestors[0] : throw new InvalidDataException(file + ": no object");
         }
@@ -135,16 +135,18 @@ namespace UnityEngine
                 var field = member as FieldInfo;
                 var property = member as PropertyInfo;
                 Type type = field?.FieldType ?? property.PropertyType;
-                object inner = i == names.Length - 1 ? Value(value, type, root) : field != null ? field.GetValue(owner) : property.GetValue(owner);
-                if (i == names.Length - 1 || inner == null)
+                bool last = i == names.Length - 1;
+                object inner = last ? Value(value, type, root) : field != null ? field.GetValue(owner) : property.GetValue(owner);
+                if (last || inner == null)
                 {
-                    inner ??= Activator.CreateInstance(type, true);
+                    if (!last)
+                        inner = Activator.CreateInstance(type, true);
                     if (field != null)
                         field.SetValue(owner, inner);
                     else
                         property.SetValue(owner, inner);
                 }
-                if (i == names.Length - 1)
+                if (last)
                     return;
                 owner = inner;
             }
@@ -248,9 +250,10 @@ namespace UnityEngine
                 quoted ^= ch == '"';
                 if (quoted || (ch != separator && !(separator == ' ' && char.IsWhiteSpace(ch))))
                     current.Append(ch);
-                else if (current.ToString().Trim().Length > 0)
+                else
                 {
-                    parts.Add(current.ToString().Trim());
+                    if (current.ToString().Trim().Length > 0)
+                        parts.Add(current.ToString().Trim());
                     current.Clear();
                 }
             }

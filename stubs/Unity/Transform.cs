@@ -17,9 +17,17 @@ namespace UnityEngine
 
         public Vector3 localScale { get => _localScale; set => _localScale = value; }
 
-        public Vector3 position { get => _parent is null ? _localPosition : _parent.TransformPoint(_localPosition); set => _localPosition = _parent is null ? value : _parent.InverseTransformPoint(value); }
+        public Vector3 position
+        {
+            get => _parent is null ? _localPosition : _parent.TransformPoint(_localPosition);
+            set => _localPosition = _parent is null ? value : _parent.InverseTransformPoint(value);
+        }
 
-        public Quaternion rotation { get => _parent is null ? _localRotation : _parent.rotation * _localRotation; set => _localRotation = _parent is null ? value : Quaternion.Inverse(_parent.rotation) * value; }
+        public Quaternion rotation
+        {
+            get => _parent is null ? _localRotation : _parent.rotation * _localRotation;
+            set => _localRotation = _parent is null ? value : Quaternion.Inverse(_parent.rotation) * value;
+        }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
@@ -37,16 +45,7 @@ namespace UnityEngine
         // Setting it keeps the world pose.
         public Transform parent { get => _parent; set => SetParent(value, true); }
 
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (!(t._parent is null))
-                    t = t._parent;
-                return t;
-            }
-        }
+        public Transform root => _parent is null ? this : _parent.root;
 
         public int childCount => _children.Count;
 

@@ -157,9 +157,9 @@ namespace Zensator.DinoCoding
             }
             // This checks the finished grid, not the search results; a hole means some slot was
             // never filled, and the method returns before the start and end tiles are set.
-            for (int i = 0; i < tileMaps.Length; i++)
+            for (int i = 0; i < _tileMaps.Length; i++)
             {
-                if (tileMaps[i] == null)
+                if (_tileMaps[i] == null)
                 {
                     Debug.LogError(string.Format("비어 있는 타일이 있습니다. {0}x{1}", i % 9, i / 9));
                     return;
