@@ -7,7 +7,7 @@ namespace Zensator.DinoCoding
         protected eAvatarState _avatarState = eAvatarState.Idle;
         public eAvatarState AvatarState => _avatarState;
 
-        protected Transform _firePoint;
+        [SerializeField] protected Transform _firePoint;
         public Transform FirePoint => _firePoint;
 
         public override void Awake()

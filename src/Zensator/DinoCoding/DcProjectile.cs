@@ -20,7 +20,7 @@ namespace Zensator.DinoCoding
         protected DcAvatar _target;
         protected Vector3 _targetPoint;
 
-        protected GameObject _hitEffect;
+        [SerializeField] protected GameObject _hitEffect;
         protected GameObject _birthEffect;
         protected GameObject[] _hitBuffs;
         public Vector3 TargetPosition => _target.Position;

@@ -304,12 +304,8 @@ namespace Zensator.DinoCoding
         }
         public IEnumerable<DcMapUnit> SearchUnits(Vector3 center, float range, eMapUnitType unitType, Vector3 dir, float angle)
         {
-            // The cone is measured with angles between position vectors from the world origin, not
-            // between directions from the centre.
-            var angleOffset = Vector3.Angle(center, center + dir);
-            var angleScale = angle * 0.5f;
-
-            return SearchUnits(center, range, unitType).Where(a => Mathf.DeltaAngle(angleOffset, Vector3.Angle(center, a.Position)) < angleScale);
+            // angle is the cone's full width around dir, measured from the centre.
+            return SearchUnits(center, range, unitType).Where(a => Vector3.Angle(dir, a.Position - center) < angle * 0.5f);
         }
         public void DamageToActor(DcMapUnit target, float damage, eDamageType damageType)
         {
