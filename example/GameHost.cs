@@ -154,6 +154,9 @@ public sealed class GameHost
         foreach (GameObject go in _scene.RootObject.GetComponentsInChildren<Transform>()
             .Select(t => t.gameObject).Where(o => o.name.Contains("Popup") || o.name.StartsWith("Star_")))
             text.AppendLine($"  [{path(go.transform)}]");
+        string buttons = string.Join(" ", _scene.RootObject.GetComponentsInChildren<Button>().Select(b => b.name));
+        if (buttons != "")
+            text.AppendLine($"  Buttons: {buttons}");
         foreach (Text label in _scene.RootObject.GetComponentsInChildren<Text>().Where(l => l.text != ""))
             text.AppendLine($"  {path(label.transform)}: {label.text}");
         foreach (StarActiveManager stars in _scene.RootObject.GetComponentsInChildren<StarActiveManager>())

@@ -19,8 +19,15 @@ public static class Program
         while ((line = Console.ReadLine()) != null)
         {
             Console.WriteLine("> " + line);
-            if (!host.Run(line))
-                break;
+            try
+            {
+                if (!host.Run(line))
+                    break;
+            }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+            {
+                Console.WriteLine($"Can't run \"{line}\": {e.Message}");
+            }
         }
         return 0;
     }

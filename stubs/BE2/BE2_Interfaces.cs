@@ -22,7 +22,6 @@ public interface I_BE2_Block
 // The object a programming environment's blocks act on.
 public interface I_BE2_TargetObject
 {
-    Transform Transform { get; }
 }
 
 public enum BE2EtenvTypes

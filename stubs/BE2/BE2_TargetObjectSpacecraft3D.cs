@@ -6,8 +6,6 @@ public class BE2_TargetObjectSpacecraft3D : MonoBehaviour, I_BE2_TargetObject
     // The shot template, cloned at the spacecraft facing its forward.
     public GameObject Shot;
 
-    public Transform Transform => transform;
-
     public void Shoot()
     {
         GameObject shot = Instantiate(Shot, transform.position, transform.rotation);

@@ -27,7 +27,7 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
 
-        public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
+        public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
 
@@ -112,8 +112,6 @@ namespace UnityEngine
             if (routine != null)
                 routine.Done = true;
         }
-
-        public void StopAllCoroutines() => Engine.StopCoroutines(gameObject, this);
 
         // Calls the parameterless method (public or not) after the given scaled seconds.
         public void Invoke(string methodName, float time)

@@ -20,7 +20,7 @@ namespace UnityEngine
         // Set by Application.Quit.
         public static bool QuitRequested { get; internal set; }
 
-        public static string ResourcesRoot { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        public static string ResourcesRoot { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         // The live scene objects in creation order (a copy).
         public static IEnumerable<GameObject> SceneObjects => Objects.ToArray();
@@ -28,7 +28,6 @@ namespace UnityEngine
         // Time, Start for the behaviours not yet started, Update, due Invokes, coroutines, animators.
         public static void Frame(float seconds)
         {
-            Time.unscaledDeltaTime = seconds;
             Time.deltaTime = seconds * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.frameCount++;
@@ -67,7 +66,7 @@ namespace UnityEngine
             Objects.Clear();
             _coroutines.Clear();
             _timers.Clear();
-            Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0f;
+            Time.time = Time.deltaTime = 0f;
             Time.timeScale = 1f;
             Time.frameCount = 0;
             Input.Clear();
@@ -157,42 +156,34 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
     }
 
-    // Set by the host for the frame; key-downs, button-downs and the scroll delta last one frame.
+    // Set by the host for the frame; key-downs and the scroll delta last one frame.
     public static class Input
     {
         private static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
         private static readonly bool[] _buttons = new bool[3];
-        private static readonly bool[] _buttonsDown = new bool[3];
 
         public static Vector3 mousePosition { get; set; }
         public static Vector2 mouseScrollDelta { get; set; }
 
         public static bool GetKeyDown(KeyCode key) => _keysDown.Contains(key);
 
-        public static bool GetKey(KeyCode key) => _keysDown.Contains(key);
-
         public static bool GetMouseButton(int button) => _buttons[button];
-
-        public static bool GetMouseButtonDown(int button) => _buttonsDown[button];
 
         // Down for the next frame only.
         public static void PressKey(KeyCode key) => _keysDown.Add(key);
 
         public static void SetMouseButton(int button, bool down)
         {
-            _buttonsDown[button] |= down && !_buttons[button];
             _buttons[button] = down;
         }
 
         internal static void EndFrame()
         {
             _keysDown.Clear();
-            Array.Clear(_buttonsDown, 0, _buttonsDown.Length);
             mouseScrollDelta = new Vector2(0f, 0f);
         }
 
@@ -207,14 +198,7 @@ namespace UnityEngine
     // The engine's key codes (same values).
     public enum KeyCode
     {
-        None = 0,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         F1 = 282,
-        Mouse0 = 323,
     }
 
     public static class Screen

@@ -3,7 +3,6 @@ namespace UnityEngine.EventSystems
 {
     public interface IPointerDownHandler
     {
-        void OnPointerDown(PointerEventData eventData);
     }
 
     public class PointerEventData

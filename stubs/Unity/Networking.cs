@@ -46,16 +46,8 @@ namespace UnityEngine.Networking
         public override bool isDone => webRequest.isDone;
     }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
-        public enum Result
-        {
-            InProgress,
-            Success,
-            ConnectionError,
-            ProtocolError,
-        }
-
         private static readonly HttpClient Client = new HttpClient();
         private static int _inFlight;
 
@@ -64,7 +56,6 @@ namespace UnityEngine.Networking
         public static int InFlight => _inFlight;
 
         private readonly WWWForm _form;
-        private readonly CancellationTokenSource _cancel = new CancellationTokenSource();
         private volatile bool _done;
         private UnityWebRequestAsyncOperation _operation;
 
@@ -81,7 +72,6 @@ namespace UnityEngine.Networking
         public bool isDone => _done;
         // Null on success; the transport error or "HTTP/1.1 <code> <reason>" otherwise.
         public string error { get; private set; }
-        public Result result { get; private set; } = Result.InProgress;
 
         public static UnityWebRequest Post(string uri, WWWForm form) => new UnityWebRequest(uri, "POST", form);
 
@@ -103,34 +93,19 @@ namespace UnityEngine.Networking
             {
                 var content = new FormUrlEncodedContent(_form != null ? _form.Fields : new List<KeyValuePair<string, string>>());
                 using var message = new HttpRequestMessage(new HttpMethod(method), url) { Content = content };
-                using HttpResponseMessage response = await Client.SendAsync(message, _cancel.Token).ConfigureAwait(false);
+                using HttpResponseMessage response = await Client.SendAsync(message).ConfigureAwait(false);
                 downloadHandler.text = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                if (response.IsSuccessStatusCode)
-                {
-                    result = Result.Success;
-                }
-                else
+                if (!response.IsSuccessStatusCode)
                 {
                     error = $"HTTP/1.1 {(int)response.StatusCode} {response.ReasonPhrase}";
-                    result = Result.ProtocolError;
                 }
             }
             catch (Exception e)
             {
                 error = e is OperationCanceledException ? "Request aborted" : e.Message;
-                result = Result.ConnectionError;
             }
             _done = true;
             Interlocked.Decrement(ref _inFlight);
-        }
-
-        // Aborts a request still in flight.
-        public void Dispose()
-        {
-            if (!_done)
-            {
-                _cancel.Cancel();
-            }
         }
     }
 }

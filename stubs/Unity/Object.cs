@@ -17,10 +17,6 @@ namespace UnityEngine
 
         public virtual string name { get => _name; set => _name = value; }
 
-        public int GetInstanceID() => _id;
-
-        public override string ToString() => name + " (" + GetType().FullName + ")";
-
         public override bool Equals(object other) => (other == null || other is Object) && Same(this, other as Object);
 
         public override int GetHashCode() => _id;
@@ -40,14 +36,12 @@ namespace UnityEngine
             return ReferenceEquals(x, y);
         }
 
-        // Immediate here: OnDisable, then OnDestroy for the whole hierarchy; t > 0 delays it by scaled seconds.
-        public static void Destroy(Object obj, float t = 0f)
+        // Immediate here: OnDisable, then OnDestroy for the whole hierarchy.
+        public static void Destroy(Object obj)
         {
             if (!Alive(obj))
                 return;
-            if (t > 0f)
-                Engine.AddTimer(t, null, () => Destroy(obj));
-            else if (obj is GameObject go)
+            if (obj is GameObject go)
                 go.DestroyTree();
             else if (obj is Component c)
                 c.gameObject.RemoveComponent(c);

@@ -7,7 +7,6 @@ namespace UnityEngine
     public enum QueryTriggerInteraction
     {
         UseGlobal = 0,
-        Ignore = 1,
         Collide = 2,
     }
 
@@ -37,22 +36,19 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
         public Transform transform => collider != null ? collider.transform : null;
     }
 
     public static class Physics
     {
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+        public static Vector3 gravity { get; } = new Vector3(0f, -9.81f, 0f);
 
         // Enabled colliders on active scene objects that can take part in a query.
-        private static IEnumerable<Collider> Candidates(int layerMask, QueryTriggerInteraction q)
+        private static IEnumerable<Collider> Candidates(int layerMask)
         {
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
             {
-                if (c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0
-                    && !(c.isTrigger && q == QueryTriggerInteraction.Ignore))
+                if (c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0)
                 {
                     yield return c;
                 }
@@ -63,7 +59,7 @@ namespace UnityEngine
             QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             var result = new List<Collider>();
-            foreach (Collider c in Candidates(layerMask, queryTriggerInteraction))
+            foreach (Collider c in Candidates(layerMask))
             {
                 if (c.MeetsSphere(position, radius))
                 {
@@ -75,18 +71,18 @@ namespace UnityEngine
 
         // The nearest collider the ray enters within maxDistance (colliders around the origin are not hit).
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity,
-            int layerMask = -1, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            int layerMask = -1)
         {
             hitInfo = default;
             float best = maxDistance;
             bool found = false;
-            foreach (Collider c in Candidates(layerMask, queryTriggerInteraction))
+            foreach (Collider c in Candidates(layerMask))
             {
                 if (c.RayDistance(ray, out float t) && t <= best)
                 {
                     best = t;
                     found = true;
-                    hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(t), distance = t };
+                    hitInfo = new RaycastHit { collider = c };
                 }
             }
             return found;
@@ -157,13 +153,11 @@ namespace UnityEngine
     {
         public float radius = 0.5f;
         public float height = 2f;
-        // Axis of the capsule: 0 = x, 1 = y, 2 = z.
-        public int direction = 1;
 
         // World end points of the inner segment, and the world radius.
         private void Segment(out Vector3 a, out Vector3 b, out float r)
         {
-            Vector3 axis = direction == 0 ? Vector3.right : direction == 2 ? Vector3.forward : Vector3.up;
+            Vector3 axis = Vector3.up;
             float half = Math.Max(0f, height * 0.5f - radius);
             a = transform.TransformPoint(center - axis * half);
             b = transform.TransformPoint(center + axis * half);

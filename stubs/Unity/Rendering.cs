@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         // Vertical field of view in degrees.
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
 
         // The first enabled camera on an active scene object.
         public static Camera main
@@ -73,12 +72,8 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
 
         public bool isPlaying { get; private set; }
-
-        // The clip last given to PlayOneShot.
-        public AudioClip LastOneShot { get; private set; }
 
         public void Play()
         {
@@ -92,7 +87,6 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip)
         {
-            LastOneShot = clip;
         }
     }
 }

@@ -29,23 +29,15 @@ namespace UnityEngine
             set => _localRotation = _parent is null ? value : Quaternion.Inverse(_parent.rotation) * value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-
-        public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles { get => rotation.eulerAngles; }
 
         // The product of the scales (no skew).
         public Vector3 lossyScale => _parent is null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
         public Vector3 forward => rotation * Vector3.forward;
 
-        public Vector3 right => rotation * Vector3.right;
-
-        public Vector3 up => rotation * Vector3.up;
-
         // Setting it keeps the world pose.
         public Transform parent { get => _parent; set => SetParent(value, true); }
-
-        public Transform root => _parent is null ? this : _parent.root;
 
         public int childCount => _children.Count;
 
@@ -106,8 +98,6 @@ namespace UnityEngine
             return new Vector3(p.x / _localScale.x, p.y / _localScale.y, p.z / _localScale.z);
         }
 
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-
         // Changes the family only: no pose change, no activation.
         internal void Attach(Transform parent)
         {
@@ -135,6 +125,6 @@ namespace UnityEngine
     // A UI transform; the anchored position is the local x, y.
     public class RectTransform : Transform
     {
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        public Vector2 anchoredPosition { set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
     }
 }

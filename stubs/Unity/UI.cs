@@ -17,7 +17,6 @@ namespace UnityEngine.UI
     public class Image : Behaviour
     {
         public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public class Slider : Behaviour
@@ -32,6 +31,5 @@ namespace UnityEngine.UI
 
     public class InputField : Behaviour
     {
-        public string text = "";
     }
 }
