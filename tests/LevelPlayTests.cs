@@ -133,6 +133,10 @@ public class LevelPlayTests
         Assert.Empty(host.Scene.ProgrammingEnv.GetComponentsInChildren<BE2_InstructionBase>());
         Assert.Equal("00 : 00", Window.Information.Timer.text);
         Assert.NotNull(Unit("Meat1"));
+        // After a stage's fifth level comes the next stage's first.
+        DcNetDataCenter.GameLevel = 5;
+        host.Run("click OnClickLevelClear_NextLevel");
+        Assert.Equal("2-1", Window.Information.Level.text);
     }
 
     // Block tile, Rex tile, fire landed on (a test's fire tile on the road), a Cant's mark.

@@ -1,6 +1,7 @@
 using System;
 using SimpleJSON;
 using Xunit;
+using Zensator.DinoCoding;
 
 public class SignInTests : IDisposable
 {
@@ -44,6 +45,19 @@ public class SignInTests : IDisposable
         StarActiveManager stars = host.Scene.Lobby.LevelPopup.Root.GetComponent<StarActiveManager>();
         Assert.Same(stars.starSprite[1], stars.LevelStars[4].sprite);
         Assert.Same(stars.starSprite[0], stars.LevelStars[5].sprite);
+    }
+
+    [Fact]
+    public void AfterSignInTheNextPressOpensTheStoredStagesLevelsAndLaterOnesTheStages()
+    {
+        GameHost host = signIn();
+        DcWindow_Lobby lobby = host.Scene.Lobby;
+
+        host.Run("click OnClick_Login");
+        Assert.True(lobby.LevelPopup.Root.activeSelf);
+        host.Run("click OnClick_ClosePopup");
+        host.Run("click OnClick_Login");
+        Assert.True(lobby.StagePopup.Root.activeSelf);
     }
 
     [Fact]

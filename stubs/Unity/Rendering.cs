@@ -85,6 +85,7 @@ namespace UnityEngine
             isPlaying = false;
         }
 
+        // No sound device: a one-shot effect leaves nothing to keep.
         public void PlayOneShot(AudioClip clip)
         {
         }
