@@ -14,12 +14,14 @@ public class BE2_Ins_Rescue : BE2_InstructionBase, I_BE2_Instruction
 
     private bool _firstPlay = true;         //애니메이션 실행 한 번 제어용
     /// <summary>
-    /// Unlike the attack and destroy blocks, this runs without checking the game state, so it also
-    /// plays outside Playing. It reuses the Attack trigger and clip.
+    /// Like the other action blocks, this runs only while the game state is Playing. It reuses the
+    /// Attack trigger and clip.
     /// </summary>
     public void Function()
     {
         Block.SetShadowActive(true);
+        if (DcNetDataCenter.GameState != eGameState.Playing)
+            return;
         #region Animation - Replay(Stop X)
         if (_firstPlay)
         {

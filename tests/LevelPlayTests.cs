@@ -197,9 +197,11 @@ public class LevelPlayTests
         host.Wait(2);
         Assert.True(Window.Popup_Pause.Root.activeSelf);
         Assert.Equal(z, avatar.transform.position.z);
+        Assert.False(host.Scene.Sound.BGMSource.isPlaying);
 
         host.Run("click OnClickPuase_Continue");
         Assert.False(Window.Popup_Pause.Root.activeSelf);
+        Assert.True(host.Scene.Sound.BGMSource.isPlaying);
         host.Wait(4);
         Assert.True(Window.Popup_Result.Root.activeSelf);
         Assert.Equal("3", Window.Information.CodingBlockCount.text);
@@ -237,8 +239,24 @@ public class LevelPlayTests
         WaitFor(host, () => avatar.CodingBlockCount == 2);
         Assert.NotEqual(eAvatarState.Die, avatar.ActionState);
 
+        // The third block arms the bite; it lands as the 1.5 s attack clip ends, after the fourth.
         WaitFor(host, () => avatar.ActionState == eAvatarState.Die);
-        Assert.Equal(3, avatar.CodingBlockCount);
+        Assert.Equal(4, avatar.CodingBlockCount);
+
+        // Off the tile when the third block runs: the Rex disarms, and arms anew on the way back.
+        host = TestGame.OpenLevel(2, 1);
+        avatar = host.Scene.Avatar;
+        avatar.transform.position = new Vector3(4, 0, 2);
+        host.Frame();
+        avatar.transform.position = new Vector3(3, 0, 2);
+        avatar.CodingBlockCount = 3;
+        host.Frame();
+        avatar.transform.position = new Vector3(4, 0, 2);
+        avatar.CodingBlockCount = 4;
+        host.Frame();
+        avatar.CodingBlockCount = 7;
+        WaitFor(host, () => avatar.ActionState == eAvatarState.Die, 5);
+        Assert.Equal(eAvatarState.Die, avatar.ActionState);
     }
 
     [Fact]

@@ -41,6 +41,9 @@ public class LobbyTests
         host.Run("click OnClickLevel_Close");
         Assert.True(lobby.StagePopup.Root.activeSelf);
         Assert.False(lobby.LevelPopup.Root.activeSelf);
+        // Closing the stages returns to the title, not to the sign-up popup below them.
+        host.Run("click OnClickStage_Close");
+        Assert.False(lobby.StagePopup.Root.activeSelf || lobby.SignUpPopup.Root.activeSelf);
 
         host.Run("click OnClickMain_Rank");
         Assert.True(lobby.RankPopup.Root.activeSelf);
@@ -61,6 +64,8 @@ public class LobbyTests
 
         host.Run("click OnClick_Ranking");
         Assert.True(host.Scene.Lobby.GuidePopup.Root.activeSelf);
+        Assert.True(host.Run("click OnClick_CloseGuide"));
+        Assert.False(host.Scene.Lobby.GuidePopup.Root.activeSelf);
 
         Assert.False(host.Run("click OnClick_Exit"));
         Assert.True(Engine.QuitRequested);

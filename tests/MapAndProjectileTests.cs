@@ -56,6 +56,15 @@ public class MapAndProjectileTests
     }
 
     [Fact]
+    public void AMapWithATileMissingLogsTheHole()
+    {
+        TestGame.OpenLevel(1, 1);
+        Map.GetTileMap(8, 8).gameObject.SetActive(false);
+        Map.gameObject.SetActive(false);
+        Assert.Contains("8x8", TestGame.Capture(() => Map.gameObject.SetActive(true)));
+    }
+
+    [Fact]
     public void PicksTheTileAndTheActorUnderAScreenPoint()
     {
         TestGame.OpenLevel(6, 1);

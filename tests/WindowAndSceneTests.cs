@@ -61,6 +61,11 @@ public class WindowAndSceneTests
         Assert.Equal((false, false, true), (stage1.interactable, stage2.interactable, level.interactable));
         window.EnableGroupButton();
         Assert.True(stage1.interactable && stage2.interactable);
+
+        // A button selected in another window leaves this one's buttons as they are.
+        EventSystem.current.SetSelectedGameObject(Add<Button>("Other", new GameObject("OtherWindow").transform).gameObject);
+        window.DisableGroupButton();
+        Assert.True(stage1.interactable && level.interactable);
     }
 
     [Fact]

@@ -208,6 +208,9 @@ namespace Zensator
             // select GO가 그룹핑에 등록되어 있지 않으면 자동등록.
             if (false == _button_groups.ContainsKey(parent_tm.name))
                 SetGroupButton();
+            // The selected object is not a button of this window.
+            if (false == _button_groups.ContainsKey(parent_tm.name))
+                return;
 
             foreach (Button button_go in _button_groups[parent_tm.name])
                 button_go.interactable = false;

@@ -89,7 +89,7 @@ namespace Zensator.DinoCoding
 
         public override void OnEnable()
         {
-            base.Awake();
+            base.OnEnable();
             // Resetting on every enable means orbit and zoom do not survive a disable and enable.
             ResetCamera();
             updateCameraMovement();

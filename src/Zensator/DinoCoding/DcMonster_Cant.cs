@@ -87,9 +87,9 @@ namespace Zensator.DinoCoding
             }
         }
         /// <summary>
-        /// While walking, this sets the tile one unit ahead to Monster_Cant_End and resets the tile
-        /// behind to Road. While turning, it clears only tiles that still carry that mark, so tiles
-        /// of other types are never overwritten.
+        /// While walking, this marks the Road tile one unit ahead as Monster_Cant_End and resets the
+        /// marked tile behind to Road. While turning, it clears only tiles that still carry that
+        /// mark, so tiles of other types are never overwritten.
         /// </summary>
         public void SetStageBlockState()
         {
@@ -98,12 +98,14 @@ namespace Zensator.DinoCoding
 
             if (wait == false)
             {
-                if (DcStageGameMap.Instance.GetTileMapByWorldPosition(playerNextForwardPos) != null)
+                if (DcStageGameMap.Instance.GetTileMapByWorldPosition(playerNextForwardPos) != null &&
+                    DcStageGameMap.Instance.GetTileMapByWorldPosition(playerNextForwardPos).TileType == eTileMapType.Road)
                 {
                     DcStageGameMap.Instance.GetTileMapByWorldPosition(playerNextForwardPos).TileType = eTileMapType.Monster_Cant_End;
                 }
 
-                if (DcStageGameMap.Instance.GetTileMapByWorldPosition(playerRearPos) != null)
+                if (DcStageGameMap.Instance.GetTileMapByWorldPosition(playerRearPos) != null &&
+                    DcStageGameMap.Instance.GetTileMapByWorldPosition(playerRearPos).TileType == eTileMapType.Monster_Cant_End)
                 {
                     DcStageGameMap.Instance.GetTileMapByWorldPosition(playerRearPos).TileType = eTileMapType.Road;
                 }

@@ -5,7 +5,7 @@ namespace Zensator.DinoCoding
 {
     /// <summary>
     /// A stationary monster that arms when the player steps onto its attack tile, then kills the
-    /// player if they are still there three coding blocks later.
+    /// player if they are still there three coding blocks later; otherwise it disarms.
     /// </summary>
     public class DcMonster_Rex : DcMonster
     {
@@ -50,9 +50,10 @@ namespace Zensator.DinoCoding
                         {
                             Animator.SetTrigger("Attack");
                             anistart = true;
-                            // This reads the state that is active before the trigger takes effect,
-                            // so the length may belong to the previous state.
-                            animationendtime = Animator.GetCurrentAnimatorStateInfo(0).length;
+                        }
+                        else
+                        {
+                            attackready = false;
                         }
                     }
                 }
@@ -62,6 +63,8 @@ namespace Zensator.DinoCoding
             {
                 if (Animator.GetCurrentAnimatorStateInfo(0).IsName("Monster_Attack"))
                 {
+                    // The length is read once the attack state is playing.
+                    animationendtime = Animator.GetCurrentAnimatorStateInfo(0).length;
                     if (anitimer < animationendtime)
                     {
                         anitimer = Mathf.Min(anitimer + Time.deltaTime, animationendtime);

@@ -107,7 +107,7 @@ namespace Zensator.DinoCoding
         protected void DamageToActor(DcAvatar target, float damage, eDamageType damageType = eDamageType.Direct)
         {
             // StageGameMap.DamageToActor ignores null or dead targets.
-            StageGameMap.DamageToActor(target, damage, _damageType);
+            StageGameMap.DamageToActor(target, damage, damageType);
         }
 
         protected bool IsArrivedTarget

@@ -160,8 +160,11 @@ namespace Zensator.DinoCoding
             DcNetDataCenter.GameLevel++;
             if (DcNetDataCenter.GameLevel > Root.GameSetting.MaxLevelPerStage)
             {
-                if (DcNetDataCenter.Stage > 7)
+                if (DcNetDataCenter.Stage >= StarDataManager.MAX_STAGE)
+                {
+                    DcNetDataCenter.GameLevel--;
                     return false;
+                }
 
                 DcNetDataCenter.Stage++;
                 DcNetDataCenter.GameLevel = 1;

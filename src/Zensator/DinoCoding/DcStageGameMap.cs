@@ -146,7 +146,7 @@ namespace Zensator.DinoCoding
         protected void initTileMaps()
         {
             var tileMaps = _tileMapRoot.GetComponentsInChildren<DcTileMap>();
-            _tileMaps = new DcTileMap[tileMaps.Length];
+            _tileMaps = new DcTileMap[9 * 9];
 
             for (int i = 0; i < tileMaps.Length; i++)
             {

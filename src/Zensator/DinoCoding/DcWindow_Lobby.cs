@@ -187,7 +187,7 @@ namespace Zensator.DinoCoding
 
         /// <summary>
         /// Reopens the popup one lower in ePopupType. For example, Level (3) reopens Stage (2).
-        /// Login has no predecessor.
+        /// Login has no predecessor, and Stage returns to the title.
         /// </summary>
         public void ClosePopup(ePopupType popupType)                //closeSequense Level<Stage<Title
         {
@@ -197,7 +197,7 @@ namespace Zensator.DinoCoding
                 if (i == (int)popupType)
                 {
                     _popups[i].Root.SetActive(false);
-                    if (i != (int)ePopupType.Login)
+                    if (i != (int)ePopupType.Login && i != (int)ePopupType.Stage)
                     {
                         _popups[i - 1].Root.SetActive(true);
                     }
@@ -262,7 +262,7 @@ namespace Zensator.DinoCoding
         }
         public void OnClick_CloseGuide()
         {
-            Application.Quit();
+            GuidePopup.Root.SetActive(false);
         }
         public void OnClick_Ranking()
         {

@@ -141,18 +141,17 @@ namespace Zensator.DinoCoding
             Information.CodingBlockCount.text = $"{DcMainAvatar.Instance.CodingBlockCount}";
         }
         /// <summary>
-        /// Formats mm : ss and rolls the minutes over. The string is built before the rollover, so
-        /// at 60 seconds it shows "00 : 60" for one frame before the reset. Calling this also
-        /// changes the timer state.
+        /// Rolls the minutes over, keeping the seconds past the minute, and formats mm : ss. Calling
+        /// this also changes the timer state.
         /// </summary>
         public string TimeChange()
         {
-            string time = $"{minit:D2} : {(int)DcNetDataCenter.GameTimer:D2}";
             if ((int)DcNetDataCenter.GameTimer > 59)
             {
-                DcNetDataCenter.GameTimer = 0;
+                DcNetDataCenter.GameTimer -= 60;
                 minit++;
             }
+            string time = $"{minit:D2} : {(int)DcNetDataCenter.GameTimer:D2}";
             return time;
         }
 
@@ -243,11 +242,12 @@ namespace Zensator.DinoCoding
 
         public void StageClearStar()
         {
-            // Exactly three star slots are assumed. Star_on is hidden first, but Star_off is never
-            // hidden again, so repeated clears can leave both shown.
+            // Exactly three star slots are assumed. Both images are hidden first, so a repeated
+            // clear shows only its own stars.
             for (int i = 0; i < 3; i++)
             {
                 Popup_Result.Star_on[i].gameObject.SetActive(false);
+                Popup_Result.Star_off[i].gameObject.SetActive(false);
                 if (DcNetDataCenter.StarCount(minit) > i)
                 {
                     Popup_Result.Star_on[i].gameObject.SetActive(true);
@@ -320,6 +320,9 @@ namespace Zensator.DinoCoding
         {
 
             Time.timeScale = 1f;
+            // The music that the pause stopped comes back, unless the level has already ended.
+            if (prevstate != eGameState.Result)
+                JSoundManager.Instance.PlayBGM(DcScene_MainGame.Instance.NowPlaySound, true);
             if (prevstate == eGameState.Playing)
                 BE2_ExecutionManager.instance.Play();
 
