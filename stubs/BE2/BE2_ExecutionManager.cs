@@ -43,7 +43,7 @@ public class BE2_ExecutionManager : MonoBehaviour
     public void Play()
     {
         UpdateBlocksStackList();
-        BE2_EventsManager.TriggerEvent(BE2EtenvTypes.OnPlay);
+        BE2_EventsManager.TriggerEvent(BE2EventTypes.OnPlay);
         foreach (Program program in _programs)
         {
             if (!program.Running && program.Blocks.Count > 0)

@@ -24,7 +24,7 @@ public interface I_BE2_TargetObject
 {
 }
 
-public enum BE2EtenvTypes
+public enum BE2EventTypes
 {
     OnPlay,
 }
@@ -32,21 +32,21 @@ public enum BE2EtenvTypes
 // Engine-wide events by type.
 public static class BE2_EventsManager
 {
-    private static readonly Dictionary<BE2EtenvTypes, System.Action> _events = new Dictionary<BE2EtenvTypes, System.Action>();
+    private static readonly Dictionary<BE2EventTypes, System.Action> _events = new Dictionary<BE2EventTypes, System.Action>();
 
-    public static void StartListening(BE2EtenvTypes eventType, System.Action listener)
+    public static void StartListening(BE2EventTypes eventType, System.Action listener)
     {
         _events.TryGetValue(eventType, out System.Action current);
         _events[eventType] = current + listener;
     }
 
-    public static void StopListening(BE2EtenvTypes eventType, System.Action listener)
+    public static void StopListening(BE2EventTypes eventType, System.Action listener)
     {
         if (_events.TryGetValue(eventType, out System.Action current))
             _events[eventType] = current - listener;
     }
 
-    public static void TriggerEvent(BE2EtenvTypes eventType)
+    public static void TriggerEvent(BE2EventTypes eventType)
     {
         if (_events.TryGetValue(eventType, out System.Action current) && current != null)
             current();

@@ -45,12 +45,12 @@ namespace Zensator.DinoCoding
 
             // Subscription is paired with the StopListening in OnDisable so a disabled map does
             // not keep receiving play events.
-            BE2_EventsManager.StartListening(BE2EtenvTypes.OnPlay, OnBlockCoding_Play);
+            BE2_EventsManager.StartListening(BE2EventTypes.OnPlay, OnBlockCoding_Play);
         }
 
         public override void OnDisable()
         {
-            BE2_EventsManager.StopListening(BE2EtenvTypes.OnPlay, OnBlockCoding_Play);
+            BE2_EventsManager.StopListening(BE2EventTypes.OnPlay, OnBlockCoding_Play);
             base.OnDisable();
         }
 
