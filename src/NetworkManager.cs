@@ -9,7 +9,7 @@ using Zensator.DinoCoding;
 /// Talks to the game server: sign-in, stage clears and the form posts of StarDataManager. The
 /// state is static; requests run as coroutines on the scene's instance.
 /// </summary>
-public class NetworkManager : SingletonDonDestoryMono<NetworkManager>
+public class NetworkManager : SingletonDontDestroyMono<NetworkManager>
 {
     public const int GameId = 18; // 다이노 코딩 고유 게임 ID
 

@@ -78,11 +78,11 @@ public class StarDataManager : MonoBehaviour
 
         // The request runs on the NetworkManager instance, so it does not depend on this component
         // staying active.
-        SingletonDonDestoryMono<NetworkManager>.Instance.StartCoroutine(SendToServer());
+        SingletonDontDestroyMono<NetworkManager>.Instance.StartCoroutine(SendToServer());
     }
     public void GetStarData()
     {
-        SingletonDonDestoryMono<NetworkManager>.Instance.StartCoroutine(GetFromServer());
+        SingletonDontDestroyMono<NetworkManager>.Instance.StartCoroutine(GetFromServer());
     }
 
     /// <summary>
@@ -97,7 +97,7 @@ public class StarDataManager : MonoBehaviour
         form.AddField("starData", jsonData.ToString());
         form.AddField("uuid", NetworkManager.uuid);
 
-        yield return SingletonDonDestoryMono<NetworkManager>.Instance.StartCoroutine(
+        yield return SingletonDontDestroyMono<NetworkManager>.Instance.StartCoroutine(
             NetworkManager.GameConnect(
                 sendPath,
                 form,
@@ -132,7 +132,7 @@ public class StarDataManager : MonoBehaviour
         form.AddField("uuid", NetworkManager.uuid); // 다이노 코딩 고유 키값
         form.AddField("gameId", 18); // 다이노 코딩 고유 게임 ID
 
-        yield return SingletonDonDestoryMono<NetworkManager>.Instance.StartCoroutine(
+        yield return SingletonDontDestroyMono<NetworkManager>.Instance.StartCoroutine(
             NetworkManager.GameConnect(
                 getPath,
                 form,

@@ -6,7 +6,7 @@ namespace Zensator
     public class JWindowManager : JSingleton<JWindowManager>
     {
         /// <summary>
-        /// Full-screen cover used by corotuine_fadeOutIn.
+        /// Full-screen cover used by coroutine_fadeOutIn.
         /// </summary>
         public CanvasGroup FadeCanvas;
 
@@ -19,7 +19,7 @@ namespace Zensator
         /// <summary>
         /// Fades the screen out, then back in; each half takes half of time.
         /// </summary>
-        public void corotuine_fadeOutIn(float time)
+        public void coroutine_fadeOutIn(float time)
         {
             StartCoroutine(fadeOutIn(time * 0.5f));
         }

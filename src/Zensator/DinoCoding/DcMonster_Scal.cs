@@ -14,8 +14,8 @@ namespace Zensator.DinoCoding
         bool attackani = false;
         float anitimer;
         float animationendtime;
-        Quaternion targetrotattion;
-        Quaternion initrotattion;
+        Quaternion targetRotation;
+        Quaternion initRotation;
         public override void Update()
         {
             base.Update();
@@ -75,7 +75,7 @@ namespace Zensator.DinoCoding
 
             if (!anistart)
             {
-                initrotattion = transform.rotation;
+                initRotation = transform.rotation;
             }
             else
             {

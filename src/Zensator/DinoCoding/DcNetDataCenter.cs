@@ -65,26 +65,26 @@ namespace Zensator.DinoCoding
         }
 
         /// <summary>
-        /// Returns 0 to 3 stars by comparing minit with the thresholds 15, 5 and 4. Each threshold
-        /// adds at most one star. minit 3 gives 3 stars and minit 10 gives 1. minit 5 gives 2 stars
-        /// when GameTimer is under 1, otherwise 1.
+        /// Returns 0 to 3 stars by comparing minute with the thresholds 15, 5 and 4. Each
+        /// threshold adds at most one star. minute 3 gives 3 stars and minute 10 gives 1. minute 5
+        /// gives 2 stars when GameTimer is under 1, otherwise 1.
         /// </summary>
-        public static int StarCount(int minit)
+        public static int StarCount(int minute)
         {
             // The timer is truncated, so 0.9 counts as 0.
             int timer = (int)GameTimer;
             int starCount = 3;
-            float[] minites = new float[] { 15, 5, 4 };
+            float[] minutes = new float[] { 15, 5, 4 };
             int star = 0;
 
             for (int i = 0; i < starCount; i++)
             {
-                if (minit < minites[i] && star < i + 1)
+                if (minute < minutes[i] && star < i + 1)
                 {
                     star++;
                 }
 
-                if (minit == minites[i] && timer == 0 && star < i + 1)
+                if (minute == minutes[i] && timer == 0 && star < i + 1)
                 {
                     star++;
                 }

@@ -257,7 +257,7 @@ namespace Zensator.DinoCoding
             // starts.
             DcNetDataCenter.GameLevel = level;
             JSceneManager.Instance.ChangeScene("DcScene_MainGame", null, null, false).WrapErrors();
-            JSingleton<JWindowManager>.Instance.corotuine_fadeOutIn(2.0f);
+            JSingleton<JWindowManager>.Instance.coroutine_fadeOutIn(2.0f);
             Close();
         }
         public void OnClick_CloseGuide()

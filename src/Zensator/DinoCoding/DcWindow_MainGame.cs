@@ -48,7 +48,7 @@ namespace Zensator.DinoCoding
         }
 
         [System.Serializable]
-        public class NPopup_Puase
+        public class NPopup_Pause
         {
             public GameObject Root;
         }
@@ -77,7 +77,7 @@ namespace Zensator.DinoCoding
         public NInformation Information = new NInformation();
         public NPopup_Retry Popup_Retry = new NPopup_Retry();
         public NPopup_Result Popup_Result = new NPopup_Result();
-        public NPopup_Puase Popup_Pause = new NPopup_Puase();
+        public NPopup_Pause Popup_Pause = new NPopup_Pause();
         public NPopup_Tutorial Popup_Tutorial = new NPopup_Tutorial();
         public NPopup_Story Popup_Story = new NPopup_Story();
 
@@ -96,7 +96,7 @@ namespace Zensator.DinoCoding
         /// <summary>
         /// Minutes are kept here, and GameTimer holds only the seconds within the current minute.
         /// </summary>
-        int minit = 0;
+        int minute = 0;
         int tutorialStep = 0;
         #endregion
 
@@ -113,7 +113,7 @@ namespace Zensator.DinoCoding
         {
             // Minutes are cleared before base.OnEnable and before the refresh, so the timer shows
             // 00 as soon as the window opens.
-            minit = 0;
+            minute = 0;
             base.OnEnable();
 
             RefreshWindow();
@@ -149,9 +149,9 @@ namespace Zensator.DinoCoding
             if ((int)DcNetDataCenter.GameTimer > 59)
             {
                 DcNetDataCenter.GameTimer -= 60;
-                minit++;
+                minute++;
             }
-            string time = $"{minit:D2} : {(int)DcNetDataCenter.GameTimer:D2}";
+            string time = $"{minute:D2} : {(int)DcNetDataCenter.GameTimer:D2}";
             return time;
         }
 
@@ -210,7 +210,7 @@ namespace Zensator.DinoCoding
 
             DcScene_MainGame.Instance.RestartLevel();
             // Minutes are reset here, and the restarted level is expected to clear the seconds.
-            minit = 0;
+            minute = 0;
             Time.timeScale = 1f;
             Popup_Retry.Root.SetActive(false);
         }
@@ -232,7 +232,7 @@ namespace Zensator.DinoCoding
                 NetworkManager.StageClear(0, DcNetDataCenter.Stage, DcNetDataCenter.GameLevel);
                 // The record uses zero-based stage and level indices, while StageClear uses the
                 // one-based values.
-                StarDataManager.Instance.CheckNewRecord(0, DcNetDataCenter.Stage - 1, DcNetDataCenter.GameLevel - 1, DcNetDataCenter.StarCount(minit));
+                StarDataManager.Instance.CheckNewRecord(0, DcNetDataCenter.Stage - 1, DcNetDataCenter.GameLevel - 1, DcNetDataCenter.StarCount(minute));
             }
 
             // A 2-second delay gives the clear moment time to play out before the result popup
@@ -248,7 +248,7 @@ namespace Zensator.DinoCoding
             {
                 Popup_Result.Star_on[i].gameObject.SetActive(false);
                 Popup_Result.Star_off[i].gameObject.SetActive(false);
-                if (DcNetDataCenter.StarCount(minit) > i)
+                if (DcNetDataCenter.StarCount(minute) > i)
                 {
                     Popup_Result.Star_on[i].gameObject.SetActive(true);
                 }
@@ -287,7 +287,7 @@ namespace Zensator.DinoCoding
             bool success = DcScene_MainGame.Instance.OpenNextLevel();
             JSoundManager.Instance.PlayBGM(DcScene_MainGame.Instance.NowPlaySound, true);
             JSoundManager.Instance.PlayEffectSync(DcRoot.Instance.GameSetting.ButtonClickSoundName);
-            minit = 0;
+            minute = 0;
             if (!success)
                 return;
 
@@ -307,10 +307,10 @@ namespace Zensator.DinoCoding
             if (DcNetDataCenter.GameState == eGameState.Playing)
                 DcNetDataCenter.GameState = eGameState.PopUp;
 
-            Invoke("openPausePopupImp1", delay);
+            Invoke("openPausePopupImpl", delay);
         }
 
-        void openPausePopupImp1()
+        void openPausePopupImpl()
         {
             JSoundManager.Instance.PlayEffectSync(DcRoot.Instance.GameSetting.ButtonClickSoundName);
             Popup_Pause.Root.SetActive(true);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Zensator.DinoCoding;
 
-public class VE2_Var_Rex : BE2_InstructionBase ,I_BE2_Instruction
+public class BE2_Var_Rex : BE2_InstructionBase ,I_BE2_Instruction
 {    
     private Vector3 TargetPosition;
 
