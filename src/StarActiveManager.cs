@@ -14,7 +14,7 @@ public class StarActiveManager : MonoBehaviour
     }
     public void InitStars()
     {
-        for(int level=0 ; level<5 ; level++)
+        for(int level=0 ; level<StarDataManager.MAX_LEVEL ; level++)
         {
             for(int i=0 ; i < 3 ; i ++)
             {

@@ -68,7 +68,7 @@ public class StarDataManager : MonoBehaviour
         {
             jsonData["grade" + (grade + 1).ToString()]["stage" + (stage + 1).ToString()] = new JSONArray();
 
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < MAX_LEVEL; i++)
             {
                 jsonData["grade" + (grade + 1).ToString()]["stage" + (stage + 1).ToString()].Add(0);
             }
@@ -93,7 +93,7 @@ public class StarDataManager : MonoBehaviour
         Debug.Log("[송신할 데이터] " + jsonData.ToString());
 
         WWWForm form = new WWWForm();
-        form.AddField("gameId", 18); // 다이노 코딩 고유 게임 ID
+        form.AddField("gameId", NetworkManager.GameId); // 다이노 코딩 고유 게임 ID
         form.AddField("starData", jsonData.ToString());
         form.AddField("uuid", NetworkManager.uuid);
 
@@ -130,7 +130,7 @@ public class StarDataManager : MonoBehaviour
     {
         WWWForm form = new WWWForm();
         form.AddField("uuid", NetworkManager.uuid); // 다이노 코딩 고유 키값
-        form.AddField("gameId", 18); // 다이노 코딩 고유 게임 ID
+        form.AddField("gameId", NetworkManager.GameId); // 다이노 코딩 고유 게임 ID
 
         yield return SingletonDontDestroyMono<NetworkManager>.Instance.StartCoroutine(
             NetworkManager.GameConnect(

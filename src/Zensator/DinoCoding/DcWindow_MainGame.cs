@@ -151,8 +151,7 @@ namespace Zensator.DinoCoding
                 DcNetDataCenter.GameTimer -= 60;
                 minute++;
             }
-            string time = $"{minute:D2} : {(int)DcNetDataCenter.GameTimer:D2}";
-            return time;
+            return $"{minute:D2} : {(int)DcNetDataCenter.GameTimer:D2}";
         }
 
         public void OnClick_ToLobby()
